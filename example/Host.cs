@@ -19,7 +19,7 @@ public static class Host {
     public static readonly Color StartColor = new Color(1f, 1f, 1f, 1f);
     public static readonly Color HoverColor = new Color(1f, 0.8f, 0f, 1f);
 
-    public const string Commands = "commands: PlayCPU | PlayHuman | PlayAgain | ShowMenu | QuitGame | OpenWebSite"
+    private const string Commands = "commands: PlayCPU | PlayHuman | PlayAgain | ShowMenu | QuitGame | OpenWebSite"
         + " | SelectDiffilculty N | SelectPlayer X|O | click|enter|exit TL|T|TR|ML|M|MR|DL|D|DR | wait SECONDS";
 
     // Fifty frames a second.
@@ -112,7 +112,7 @@ public static class Host {
     /// <summary>
     /// Lets the time pass in frames, each one Update on every active behaviour.
     /// </summary>
-    public static void Wait(float seconds) {
+    private static void Wait(float seconds) {
         for (float left = seconds; left > 0; left -= FrameSeconds) {
             Time.deltaTime = Math.Min(FrameSeconds, left);
             Send("Update");
