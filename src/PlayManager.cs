@@ -45,7 +45,7 @@ public class PlayManager : MonoBehaviour {
     /// Counts down only while it is the CPU's turn, so the CPU waits about half a second before
     /// moving; it is reset after each CPU move.
     /// </summary>
-    private float CPUPlayDelay = 0.5f;
+    private float CPUPlayDelay = PLAY_DELAY;
     public const float PLAY_DELAY = 0.5f;
 
     private GameObject PlayerObject {
