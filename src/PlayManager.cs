@@ -170,29 +170,29 @@ public class PlayManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Looks for a line with two cells owned by player and the third empty. When isEvalutate is
+    /// Looks for a line with two cells owned by player and the third empty. When isEvaluate is
     /// false it also plays into that empty cell. Lines are tried in a fixed order, and the first
     /// match wins.
     /// </summary>
-    private bool CheckCPUBlockWin(int player, bool isEvalutate, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9) {
+    private bool CheckCPUBlockWin(int player, bool isEvaluate, int p1, int p2, int p3, int p4, int p5, int p6, int p7, int p8, int p9) {
 
         //1-2-3
         if (p1 == player && p2 == player && p3 == 0) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(3));
             }
             return true;
         }
 
         if (p1 == player && p2 == 0 && p3 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(2));
             }
             return true;
         }
 
         if (p1 == 0 && p2 == player && p3 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(1));
             }
             return true;
@@ -200,21 +200,21 @@ public class PlayManager : MonoBehaviour {
 
         //4-5-6
         if (p4 == player && p5 == player && p6 == 0) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(6));
             }
             return true;
         }
 
         if (p4 == player && p5 == 0 && p6 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(5));
             }
             return true;
         }
 
         if (p4 == 0 && p5 == player && p6 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(4));
             }
             return true;
@@ -222,21 +222,21 @@ public class PlayManager : MonoBehaviour {
 
         //7-8-9
         if (p7 == player && p8 == player && p9 == 0) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(9));
             }
             return true;
         }
 
         if (p7 == player && p8 == 0 && p9 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(8));
             }
             return true;
         }
 
         if (p7 == 0 && p8 == player && p9 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(7));
             }
             return true;
@@ -244,21 +244,21 @@ public class PlayManager : MonoBehaviour {
 
         //1-4-7
         if (p1 == player && p4 == player && p7 == 0) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(7));
             }
             return true;
         }
 
         if (p1 == player && p4 == 0 && p7 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(4));
             }
             return true;
         }
 
         if (p1 == 0 && p4 == player && p7 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(1));
             }
             return true;
@@ -266,21 +266,21 @@ public class PlayManager : MonoBehaviour {
 
         //2-5-8
         if (p2 == player && p5 == player && p8 == 0) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(8));
             }
             return true;
         }
 
         if (p2 == player && p5 == 0 && p8 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(5));
             }
             return true;
         }
 
         if (p2 == 0 && p5 == player && p8 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(2));
             }
             return true;
@@ -288,21 +288,21 @@ public class PlayManager : MonoBehaviour {
 
         //3-6-9
         if (p3 == player && p6 == player && p9 == 0) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(9));
             }
             return true;
         }
 
         if (p3 == player && p6 == 0 && p9 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(6));
             }
             return true;
         }
 
         if (p3 == 0 && p6 == player && p9 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(3));
             }
             return true;
@@ -310,21 +310,21 @@ public class PlayManager : MonoBehaviour {
 
         //1-5-9
         if (p1 == player && p5 == player && p9 == 0) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(9));
             }
             return true;
         }
 
         if (p1 == player && p5 == 0 && p9 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(5));
             }
             return true;
         }
 
         if (p1 == 0 && p5 == player && p9 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(1));
             }
             return true;
@@ -332,21 +332,21 @@ public class PlayManager : MonoBehaviour {
 
         //7-5-3
         if (p3 == player && p5 == player && p7 == 0) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(7));
             }
             return true;
         }
 
         if (p3 == player && p5 == 0 && p7 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(5));
             }
             return true;
         }
 
         if (p3 == 0 && p5 == player && p7 == player) {
-            if (!isEvalutate) {
+            if (!isEvaluate) {
                 SetCPUChoice(GetCoords(3));
             }
             return true;
@@ -577,20 +577,20 @@ public class PlayManager : MonoBehaviour {
 
         if (player == CPUPlayer) {
             value = -10000;
-            foreach (var emty in emptyPillars) {
+            foreach (var emptyPillar in emptyPillars) {
                 // Strict comparison keeps the first move among equal scores, so ties go to the
                 // lowest-index move if the dictionary keeps insertion order.
-                if (emty.Value > value) {
-                    value = emty.Value;
-                    bestMove = emty.Key;
+                if (emptyPillar.Value > value) {
+                    value = emptyPillar.Value;
+                    bestMove = emptyPillar.Key;
                 }
             }
         } else {
             value = 10000;
-            foreach (var emty in emptyPillars) {
-                if (emty.Value < value) {
-                    value = emty.Value;
-                    bestMove = emty.Key;
+            foreach (var emptyPillar in emptyPillars) {
+                if (emptyPillar.Value < value) {
+                    value = emptyPillar.Value;
+                    bestMove = emptyPillar.Key;
                 }
             }
         }
