@@ -119,14 +119,11 @@ public class PlayManager : MonoBehaviour {
         int p8 = pillars[2, 1].Player;
         int p9 = pillars[2, 2].Player;
 
-        int opponentPlayer = HumanPlayer;
-
         switch (Difficulty) {
             case DifficultyEnum.Hard:
-                int[] p = GetPillarArray(pillars);
                 // Full game-tree search. MiniMax returns a 0-based index, hence the +1 for
                 // GetCoords; index 4 maps to cell 5, the centre.
-                var minMax = MiniMax(p, CPUPlayer);
+                var minMax = MiniMax(GetPillarArray(pillars), CPUPlayer);
                 SetCPUChoice(GetCoords(minMax.Key + 1));
                 break;
 
@@ -139,7 +136,7 @@ public class PlayManager : MonoBehaviour {
                 // Blocks the human's open line 85% of the time: Random.Range(0, 100) gives 0..99,
                 // so values 0..84 pass.
                 if (Random.Range(0, 100) < 85) {
-                    if (CheckCPUBlockWin(opponentPlayer, false, p1, p2, p3, p4, p5, p6, p7, p8, p9)) {
+                    if (CheckCPUBlockWin(HumanPlayer, false, p1, p2, p3, p4, p5, p6, p7, p8, p9)) {
                         return;
                     }
                 }
@@ -151,8 +148,7 @@ public class PlayManager : MonoBehaviour {
                     SetCPUChoice(GetCoords(pillarPositions.Keys.ToList()[index] + 1));
                 }
                 else {
-                    int[] p02 = GetPillarArray(pillars);
-                    var minMax2 = MiniMax(p02, CPUPlayer);
+                    var minMax2 = MiniMax(GetPillarArray(pillars), CPUPlayer);
                     SetCPUChoice(GetCoords(minMax2.Key + 1));
                 }
                 break;
