@@ -182,7 +182,7 @@ public class GameManager : MonoBehaviour {
         Image pnlBackground = GameOverUI.transform.Find("pnlBackground").GetComponent<Image>();
         // Alpha 149 of 255 keeps the panel partly transparent over the board; red is used for
         // player 1 and blue for player 2.
-        pnlBackground.color = isTie ?(Color)new Color32(105, 105, 105, 149) : playManager.CurrentPlayer == 1 ? new Color32(225, 18, 18, 149) : new Color32(18, 18, 225, 149);
+        pnlBackground.color = isTie ? new Color32(105, 105, 105, 149) : playManager.CurrentPlayer == 1 ? new Color32(225, 18, 18, 149) : new Color32(18, 18, 225, 149);
     }
 
     /// <summary>
